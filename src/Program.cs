@@ -40,7 +40,7 @@ namespace Awesome.AI.Basic
             await Setup();
 
             // Each page method returns at once unless page matches, so only the current page
-            // draws. Escape clears ok and ends this loop.
+            // draws. Escape clears ok and ends this loop, and then the app.
             while(ok)
             {
                 await KeyPress();
@@ -52,6 +52,8 @@ namespace Awesome.AI.Basic
 
                 await Task.Delay(1000);
             }
+
+            Application.Exit();
         }
 
         async Task Header1()
@@ -549,7 +551,7 @@ namespace Awesome.AI.Basic
             // Prevent the form from closing when the close button is clicked
             form.FormClosing += (s, e) =>
             {
-                e.Cancel = true; // Cancel the close operation
+                e.Cancel = ok; // Cancel the close operation until Escape clears ok
                 form.Hide();     // Optionally hide the form
                 // Cleared so the next Update tick doesn't show the form again.
                 form_show = false;
@@ -560,7 +562,7 @@ namespace Awesome.AI.Basic
             // Setup, runs before Application.Run starts pumping the form's messages.
             program.Start();
             // Application.Run returns once this form closes, which is why FormClosing cancels the
-            // close.
+            // close while ok is true.
             Application.Run(form!);
 
             while (ok)

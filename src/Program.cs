@@ -363,8 +363,8 @@ namespace Awesome.AI.Basic
 
                 // Start's loop stays blocked while Run awaits this loop, so Update and KeyPress
                 // are called here as well. The loop ends once mind.ok turns false, for example
-                // when Enter is pressed on the stats view.
-                while (mind.ok == true)
+                // when Enter is pressed on the stats view, or once Escape clears ok.
+                while (mind.ok == true && ok)
                 {
                     switch (stats)
                     {
@@ -472,8 +472,8 @@ namespace Awesome.AI.Basic
                     ok = false;
                 }
                 // P, M and D each switch only between STATS and their own view, so a different
-                // view key does nothing until STATS is shown again. Only P changes form_show,
-                // which Update turns into Show or Hide.
+                // view key does nothing until STATS is shown again. Only P and Enter change
+                // form_show, which Update turns into Show or Hide.
                 if(keyInfo.Key.ToString().ToLower() == ConsoleKey.P.ToString().ToLower())
                 {
                     if(stats == STATS.STATS)
@@ -517,13 +517,14 @@ namespace Awesome.AI.Basic
                     }
                 }
                 // While a mind exists and a view other than STATS is shown, Enter goes back to
-                // STATS. Otherwise it returns to the intro and stops the mind, which ends the loop
-                // in Run.
+                // STATS and hides the plot. Otherwise it returns to the intro and stops the mind,
+                // which ends the loop in Run.
                 if(keyInfo.Key.ToString().ToLower() == ConsoleKey.Enter.ToString().ToLower())
                 {
                     if(this.mind != null && stats != STATS.STATS)
                     {
                         stats = STATS.STATS;
+                        form_show = false;
                     }
                     else
                     {

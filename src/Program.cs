@@ -245,12 +245,12 @@ namespace Awesome.AI.Basic
 
         static FormsPlot? forms_plot { get; set; }
 
-        static double[] _a = { 99, 99, 99, 99, 99, 99, 99, 99, 99, 99 };
-        static double[] _b = { 03, 03, 03, 03, 03, 03, 03, 03, 03, 03 };
+        static double[] noise_values = { 99, 99, 99, 99, 99, 99, 99, 99, 99, 99 };
+        static double[] mood_values = { 03, 03, 03, 03, 03, 03, 03, 03, 03, 03 };
         /// <summary>
-        /// X positions 1 to 10, one for each slot in _a and _b.
+        /// X positions 1 to 10, one for each slot in noise_values and mood_values.
         /// </summary>
-        static double[] _x = { 01, 02, 03, 04, 05, 06, 07, 08, 09, 10 };
+        static double[] x_values = { 01, 02, 03, 04, 05, 06, 07, 08, 09, 10 };
 
         static void SetupPlot()
         {
@@ -263,8 +263,8 @@ namespace Awesome.AI.Basic
             forms_plot = new FormsPlot();
             forms_plot.Dock = DockStyle.Fill;
 
-            forms_plot.Plot.Add.Scatter(_x, _a);
-            forms_plot.Plot.Add.Scatter(_x, _b);
+            forms_plot.Plot.Add.Scatter(x_values, noise_values);
+            forms_plot.Plot.Add.Scatter(x_values, mood_values);
 
             // Set up the plot
             forms_plot!.Plot.Title("Simple Graph");
@@ -296,8 +296,8 @@ namespace Awesome.AI.Basic
             // shifted there so they change on the thread that redraws the plot.
             form.Invoke(new Action(() =>
             {
-                ShiftAndInsert(_a, noise);
-                ShiftAndInsert(_b, mood);
+                ShiftAndInsert(noise_values, noise);
+                ShiftAndInsert(mood_values, mood);
                 forms_plot!.Refresh();
             }));
 

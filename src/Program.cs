@@ -213,17 +213,15 @@ namespace Awesome.AI.Basic
 
             string mono_det_relevance = mind.o_vars.monologue_det_relevance;
 
-            string? mono_det_result = mind.o_vars.monologue_det_result;
             // "||" in the sentence is replaced by the relevance text, and a null result becomes
             // "".
-            mono_det_result = mind.o_vars.monologue_det_result?.Replace("||", mono_det_relevance ?? "") ?? "";
+            string mono_det_result = mind.o_vars.monologue_det_result?.Replace("||", mono_det_relevance ?? "") ?? "";
 
             string mono_det_subject = mind.o_vars.monologue_det_subject;
 
             string mono_lat_relevance = mind.o_vars.monologue_lat_relevance;
 
-            string? mono_lat_result = mind.o_vars.monologue_lat_result;
-            mono_lat_result = mind.o_vars.monologue_lat_result?.Replace("||", mono_lat_relevance ?? "") ?? "";
+            string mono_lat_result = mind.o_vars.monologue_lat_result?.Replace("||", mono_lat_relevance ?? "") ?? "";
 
             string mono_lat_subject = mind.o_vars.monologue_lat_subject;
 
@@ -359,8 +357,6 @@ namespace Awesome.AI.Basic
                     await Task.Delay(500);
                 }
 
-                int cntr = 0;
-
                 // Start's loop stays blocked while Run awaits this loop, so Update and KeyPress
                 // are called here as well. The loop ends once mind.ok turns false, for example
                 // when Enter is pressed on the stats view, or once Escape clears ok.
@@ -392,7 +388,6 @@ namespace Awesome.AI.Basic
                     await KeyPress();
 
                     await Task.Delay(1000);
-                    cntr++;
                 }
 
                 // Reset
@@ -547,7 +542,7 @@ namespace Awesome.AI.Basic
 
             // Form.Invoke, used by Update and Plot, throws InvalidOperationException until this
             // handle exists.
-            var intPtr = form!.Handle; // Forces handle creation to start up the PlotForm visualiser on its own thread
+            _ = form!.Handle; // Forces handle creation
 
             // Prevent the form from closing when the close button is clicked
             form.FormClosing += (s, e) =>

@@ -26,7 +26,7 @@ namespace Awesome.AI.Core
         Random random = new Random();
         int[] epoch_hits = new int[10];
         double pos = 50.0;
-        double vv = 0.0;
+        double velocity = 0.0;
         int yes = 0;
         int no = 0;
 
@@ -58,14 +58,14 @@ namespace Awesome.AI.Core
         {
             // Low mech: YES when above the goal, and the mind pushes the way of its answer.
             bool down = pos > goal;
-            double dv = noise + (down ? -push : push);
+            double d_velocity = noise + (down ? -push : push);
 
             // High mech
-            vv += dv;
-            pos = Math.Min(100.0, Math.Max(0.0, pos + vv));
+            velocity += d_velocity;
+            pos = Math.Min(100.0, Math.Max(0.0, pos + velocity));
             if(pos == 0.0 || pos == 100.0)
             {
-                vv = 0.0;
+                velocity = 0.0;
             }
 
             if(down)
@@ -76,7 +76,7 @@ namespace Awesome.AI.Core
             {
                 no++;
             }
-            if(down ? dv > 0.0 : dv < 0.0)
+            if(down ? d_velocity > 0.0 : d_velocity < 0.0)
             {
                 o_vars.error++;
             }
@@ -86,7 +86,7 @@ namespace Awesome.AI.Core
             o_vars.cycles++;
             o_vars.cycles_total++;
 
-            Show(down, dv, noise);
+            Show(down, d_velocity, noise);
 
             if(o_vars.cycles == cycles)
             {
@@ -122,13 +122,13 @@ namespace Awesome.AI.Core
             }
         }
 
-        void Show(bool down, double dv, double noise)
+        void Show(bool down, double d_velocity, double noise)
         {
             o_vars.go_down = down ? "YES" : "NO";
             o_vars.ratio_yes_n = $"{yes}";
             o_vars.ratio_no_n = $"{no}";
-            o_vars.vv_curr = $"{vv:0.00}";
-            o_vars.dv_curr = $"{dv:0.00}";
+            o_vars.vv_curr = $"{velocity:0.00}";
+            o_vars.dv_curr = $"{d_velocity:0.00}";
             o_vars.position = $"{pos:0.00}";
             o_vars.user_var = subjects[Key(pos) / 10 - 1];
             o_vars.norm_noise = Math.Abs(noise) / noise_max * 100.0;
